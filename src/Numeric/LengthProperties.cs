@@ -441,14 +441,12 @@ namespace OblaLio.Numeric
           return;
         }
         // The switch compares against the old scale and type, so both are captured before either
-        // field changes. Only the None, Normal and Large branches adjust the type; moving away
-        // from Small leaves the type as it is, and a move to Small (as opposed to None) never
-        // changes the type either.
+        // field changes.
         LengthScale currentScale = scale.Value;
         LengthType currentType = type.Value;
 
         // When changing length scale, try to change the type if appropriate 
-        if(currentScale == LengthScale.None)
+        if(currentScale == LengthScale.Small)
         {
           if(value == LengthScale.Normal)
           {
@@ -467,7 +465,7 @@ namespace OblaLio.Numeric
         }
         else if(currentScale == LengthScale.Normal)
         {
-          if(value == LengthScale.None)
+          if(value == LengthScale.Small)
           {
             if(currentType == LengthType.M || currentType == LengthType.CM || currentType == LengthType.MM)
               type = LengthType.uM;
@@ -491,7 +489,7 @@ namespace OblaLio.Numeric
             else if(currentType == LengthType.FEET || currentType == LengthType.MILE)
               type = LengthType.INCHES;
           }
-          else if(value == LengthScale.None)
+          else if(value == LengthScale.Small)
           {
             if(currentType == LengthType.M || currentType == LengthType.KM)
               type = LengthType.uM;
@@ -516,12 +514,11 @@ namespace OblaLio.Numeric
           return;
         }
 
-        // Only the scale is adjusted here. When the current scale is Small, no branch matches, so
-        // the scale stays Small even when the new type is a normal or large unit.
+        // Only the scale is adjusted here.
         LengthScale currentScale = scale.Value;
 
         // When changing type, try to change the length scale if appropriate 
-        if(currentScale == LengthScale.None)
+        if(currentScale == LengthScale.Small)
         {
           if(value != LengthType.nM && value != LengthType.uM && value != LengthType.MILS)
           {

@@ -138,9 +138,8 @@ namespace OblaLio.Numeric
     }
 
     /// <summary>
-    /// Returns false and a null result only for a null source. The new set keeps the source's mass
-    /// factor but takes the default gram type, gram symbol and density settings from the shorter
-    /// constructor.
+    /// Returns false and a null result only for a null source. The new set keeps everything of the
+    /// source but its length properties.
     /// </summary>
     public static bool TryChangeUnitsLengthProperties(IUnits source, ILengthProperties lengthProperties, out IUnits newUnits)
     {
@@ -149,7 +148,7 @@ namespace OblaLio.Numeric
       if (source == null) 
         return false;
       
-      newUnits = new Units(source.MassFactor, source.TimeFactor, lengthProperties, source.AngleFactor, source.ExtensibleTextHeightUnits, source.ExtendedDisplay, source.UseTightTolerance, source.AngularUnits,source.NearestFractionLargestDenominator, source.ShowNearestFromBothSides, source.UseWorkbenchProjectUnit);
+      newUnits = new Units(source.MassFactor, source.MassType, source.MassSymbol, source.DensityProperties, source.DerivedDensity, source.TimeFactor, lengthProperties, source.AngleFactor, source.ExtensibleTextHeightUnits, source.ExtendedDisplay, source.UseTightTolerance, source.AngularUnits,source.NearestFractionLargestDenominator, source.ShowNearestFromBothSides, source.UseWorkbenchProjectUnit);
 
       return true;
     }
@@ -760,12 +759,9 @@ namespace OblaLio.Numeric
         }
         return this.densityProperties.LengthFactor;
       }
-      // While density is derived, writes are dropped, unlike the other density setters, which
-      // always store their value.
       set
       {
-        if(!this.DerivedDensity)
-          this.densityProperties.LengthFactor = value;
+        this.densityProperties.LengthFactor = value;
       }
     }
     public double DensityFactor
@@ -861,13 +857,12 @@ namespace OblaLio.Numeric
     public Units Cubed { get { return RaiseToPower(3); } }
     /// <summary>
     /// Mass and time factors are raised to the power, but the angle factor is not. The result uses
-    /// the default gram type and density settings, and it reads the massFactor field, not
-    /// MassFactor.
+    /// the default gram type and density settings.
     /// </summary>
     public Units RaiseToPower(int exponent)
     {
       return new Units(
-        MathHelper.Pow(massFactor, exponent), MathHelper.Pow(timeFactor, exponent), (LengthProperties)LengthProperties.RaiseToPower(exponent),
+        MathHelper.Pow(MassFactor, exponent), MathHelper.Pow(timeFactor, exponent), (LengthProperties)LengthProperties.RaiseToPower(exponent),
         angleFactor, textHeightUnits, (ExtendedDimensionDisplay)extendedInformationDisplay, useTightTolerance, angularUnits,nearestFractionLargestDenominator, showNearestFromBothSides, useWorkbenchProjectUnit);
     }
 
