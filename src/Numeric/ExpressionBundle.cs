@@ -94,6 +94,7 @@ namespace OblaLio.Numeric
                 _limitU = _limitU,
                 _limitV = _limitV,
                 _scale = _scale,
+                unitScaleConversion = unitScaleConversion,
                 _equations = _equations,
                 _parameterDefaults = _parameterDefaults,
                 _funcs = _funcs,

@@ -79,6 +79,9 @@ namespace OblaLio.Tests
             circle.Rebuild();
             circle.SetParam("a", 1);
             Assert.Equal(5 * copy.UnitScale, copy.EvaluateX(0), 12);
+
+            var metres = new ExpressionBundle("m", EquationType.Function, 1, new[] { "t" }, 1);
+            Assert.Equal(1, metres.Copy().UnitScale);
         }
     }
 }
