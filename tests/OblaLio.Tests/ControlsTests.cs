@@ -23,7 +23,7 @@ namespace OblaLio.Tests
             return edit.Controls.OfType<TormetoNumericUpDown>().Single();
         }
 
-        static void Type(Control control, string text, Keys key)
+        static void TypeThenPress(Control control, string text, Keys key)
         {
             TextBox textBox = EditBox(control);
             textBox.Text = text;
@@ -38,16 +38,16 @@ namespace OblaLio.Tests
             int changes = 0;
             box.ValueChanged += (s, e) => changes++;
 
-            Type(box, "12.5", Keys.Enter);
+            TypeThenPress(box, "12.5", Keys.Enter);
             Assert.Equal(12.5, box.Value);
             Assert.Equal("12.500", box.Text);
             Assert.Equal(1, changes);
 
-            Type(box, "7", Keys.Escape);
+            TypeThenPress(box, "7", Keys.Escape);
             Assert.Equal(12.5, box.Value);
             Assert.Equal("12.500", box.Text);
 
-            Type(box, "", Keys.Enter);
+            TypeThenPress(box, "", Keys.Enter);
             Assert.Equal("12.500", box.Text);
             Assert.Equal(1, changes);
         }
@@ -65,7 +65,7 @@ namespace OblaLio.Tests
             Assert.True(box.IsNumeric("+.5E-3"));
             Assert.False(box.IsNumeric("1,5"));
 
-            Type(box, "-1.5e", Keys.Enter);
+            TypeThenPress(box, "-1.5e", Keys.Enter);
             Assert.Equal(0, box.Value);
         }
 
@@ -104,7 +104,7 @@ namespace OblaLio.Tests
 
             box.Value = 11;
             Assert.Equal(5, box.Value);
-            Type(box, "-2", Keys.Enter);
+            TypeThenPress(box, "-2", Keys.Enter);
             Assert.Equal(5, box.Value);
             Assert.Equal("5.000", box.Text);
 
@@ -129,7 +129,7 @@ namespace OblaLio.Tests
             box.ValueChanged += (s, e) => changes++;
             box.Validating += (s, e) => e.Cancel = true;
 
-            Type(box, "3", Keys.Enter);
+            TypeThenPress(box, "3", Keys.Enter);
 
             Assert.Equal(1, box.Value);
             Assert.Equal("1.000", box.Text);
@@ -202,7 +202,7 @@ namespace OblaLio.Tests
             int changes = 0;
             edit.ValueChanged += (s, e) => changes++;
 
-            Type(Box(edit), "4", Keys.Enter);
+            TypeThenPress(Box(edit), "4", Keys.Enter);
             edit.Value = 4;
             Assert.Equal(4, edit.Value);
             Assert.Equal(1, changes);
@@ -228,10 +228,10 @@ namespace OblaLio.Tests
             Assert.Equal(10, box.Maximum);
             Assert.Equal(-10, box.Minimum);
 
-            Type(box, "7", Keys.Enter);
+            TypeThenPress(box, "7", Keys.Enter);
             Assert.Equal(0.2, edit.Value, 12);
 
-            Type(box, "11", Keys.Enter);
+            TypeThenPress(box, "11", Keys.Enter);
             Assert.Equal(0.2, edit.Value, 12);
 
             edit.FullScale = 0;
