@@ -82,8 +82,10 @@ namespace OblaLio.Numeric
                     string mass_expression = residual_string.Substring(0, rationalisedPosition);
                     string length_expression = residual_string.Substring(rationalisedPosition + 1, residual_string.Length - (rationalisedPosition + 1) - 2);
 
-                    if (ResolveUnknown(mass_expression, units.DensitySymbolMass, units.DensityFactorMass, out var mass) &&
-                        ResolveUnknown(length_expression, units.DensitySymbolLength, units.DensityFactorLength, out var length))
+                    // Null units are read as the default units, as in the fallback below.
+                    IUnits documentUnits = units ?? Units.Default;
+                    if (ResolveUnknown(mass_expression, documentUnits.DensitySymbolMass, documentUnits.DensityFactorMass, out var mass) &&
+                        ResolveUnknown(length_expression, documentUnits.DensitySymbolLength, documentUnits.DensityFactorLength, out var length))
                     {
                         // The density factor is the mass factor divided by the cube of the length
                         // factor.

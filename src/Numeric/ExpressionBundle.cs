@@ -247,7 +247,7 @@ namespace OblaLio.Numeric
                 BuildFunctions();
             }
 
-            for (var i = 0; i < _funcs.Length; i++)
+            for (var i = 0; i < _funcs?.Length; i++)
             {
                 _funcs[i]?.SetParam(param, (double)value);
             }
@@ -265,8 +265,8 @@ namespace OblaLio.Numeric
             }
 
             // Every function gets t, not just the ones evaluated below, so later EvaluateX/Y/Z
-            // calls see the same t.
-            for (var i = 0; i < _funcs.Length; i++)
+            // calls see the same t. A type that compiles no functions leaves _funcs null.
+            for (var i = 0; i < _funcs?.Length; i++)
             {
                 _funcs[i]?.SetParam("t", (double)t);
             }
@@ -406,7 +406,7 @@ namespace OblaLio.Numeric
 
         /// <summary>
         /// Surface evaluation sets u and v on all functions, then returns a scaled tuple only for a
-        /// ParametricCurve in space 2 with three equations.
+        /// ParametricCurve in space 2; without a third equation z is 0.
         /// </summary>
         public object Evaluate(double u, double v)
         {
@@ -415,7 +415,7 @@ namespace OblaLio.Numeric
                 BuildFunctions();
             }
 
-            for (var i = 0; i < _funcs.Length; i++)
+            for (var i = 0; i < _funcs?.Length; i++)
             {
                 _funcs[i]?.SetParam("u", (double)u);
                 _funcs[i]?.SetParam("v", (double)v);
@@ -424,7 +424,7 @@ namespace OblaLio.Numeric
 
             if (this.Type == EquationType.ParametricCurve && this.Space == 2)
             {
-                if (_funcs[0] != null && _funcs[1] != null && _funcs[2] != null)
+                if (_funcs[0] != null && _funcs[1] != null && (_funcs.Length < 3 || _funcs[2] != null))
                 {
                     // Unlike the t overload, evaluation errors here are not caught and propagate
                     // to the caller.

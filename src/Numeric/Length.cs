@@ -499,12 +499,12 @@ namespace OblaLio.Numeric
             {
                 // divisor stays 0 on the fractional branch. It is read only on the non-fractional
                 // branch, where it is always set.
-                int divisor = 0;
+                double divisor = 0;
                 if (units.LengthProperties.IsFractional)
                     decimalValue = Math.Round(decimalValue / units.LengthProperties.LargestDenominator, nDecimalPlaces);
                 else
                 {
-                    divisor = (int)Math.Pow(10, nDecimalPlaces);
+                    divisor = Math.Pow(10, nDecimalPlaces);
                     decimalValue = Math.Round(decimalValue * divisor) / divisor;
                 }
 
@@ -552,8 +552,7 @@ namespace OblaLio.Numeric
                 else if (formatOptions.RoundDecimalValue)
                 {
                     // Rounds, but only if the user wishes to.
-                    int divisor = (int)Math.Pow(10, nDecimalPlaces);
-                    // This divisor is an int, so Math.Pow(10, n) overflows above 9 decimal places.
+                    double divisor = Math.Pow(10, nDecimalPlaces);
                     decimalValue = Math.Round(decimalValue * divisor) / divisor;
                 }
 
@@ -928,9 +927,9 @@ namespace OblaLio.Numeric
         static IUnits GetUnits(IUnits units) => units ?? Units.Default;
 
         /// <summary>
-        /// Used in favor of just using `hasUnits == null ? Units.Default : hasUnits.Units` in order to issue warnings for
+        /// Used in favor of just using `hasUnits?.Units ?? Units.Default` in order to issue warnings for
         /// which overloads are actually used.
         /// </summary>
-        static IUnits GetUnits(IHasUnits hasUnits) => hasUnits == null ? Units.Default : hasUnits.Units;
+        static IUnits GetUnits(IHasUnits hasUnits) => hasUnits == null ? Units.Default : GetUnits(hasUnits.Units);
     }
 }

@@ -103,11 +103,11 @@ namespace OblaLio.Numeric
 
             double[] result = new double[2];
 
-            // This form avoids cancellation between nearly equal terms. A zero coef1 gives
-            // Math.Sign 0, so q loses the root term and coef2 / q can divide by zero.
-            double q = -0.5 * (coef1 + Math.Sign(coef1) * Math.Sqrt(discr));
+            // This form avoids cancellation between nearly equal terms. A zero coef1 takes the
+            // positive sign, and q is 0 only for the double root 0.
+            double q = -0.5 * (coef1 + (coef1 < 0 ? -1 : 1) * Math.Sqrt(discr));
             result[0] = q / coef0;
-            result[1] = coef2 / q;
+            result[1] = q == 0 ? 0 : coef2 / q;
             rootsQuant = 2;
             return result;
         }
@@ -143,8 +143,9 @@ namespace OblaLio.Numeric
 
             double[] result3 = new double[3];
             // The cosine argument must stay within [-1, 1]. Rounding when Q is close to 0 can push
-            // it just outside, and Acos then returns NaN.
-            double fi = Math.Acos(q / Math.Sqrt(p * p * p));
+            // it just outside, and Acos then returns NaN. p is 0 only for a triple root, where the
+            // argument would be 0 / 0 and any angle gives the same roots.
+            double fi = p == 0 ? 0 : Math.Acos(q / Math.Sqrt(p * p * p));
             double p2 = -2 * Math.Sqrt(p);
             result3[0] = p2 * Math.Cos(fi / 3.0) - a / 3.0;
             result3[1] = p2 * Math.Cos((fi + 2 * Math.PI) / 3.0) - a / 3.0;

@@ -771,7 +771,7 @@ namespace OblaLio.Numeric
         // Density scales as mass over length cubed. For example, a mass factor of 1 with a length
         // factor of 10 gives 1/1000.
         if(this.DerivedDensity)
-          return this.MassFactor / (this.LengthProperties.Factor * this.LengthProperties.Factor * this.LengthProperties.Factor);
+          return this.MassFactor / (this.DensityFactorLength * this.DensityFactorLength * this.DensityFactorLength);
         return this.DensityFactorMass / (this.DensityFactorLength * this.DensityFactorLength * this.DensityFactorLength);
       }
     }

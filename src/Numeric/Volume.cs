@@ -111,11 +111,10 @@ namespace OblaLio.Numeric
         private static IUnits GetUnits(IHasUnits hasUnits)
         {
             IUnits defUnits;
-            // A null owner falls back to the default units. A non-null owner whose Units is null
-            // is passed on as null.
+            // A null owner, or one whose Units is null, falls back to the default units.
             if (hasUnits != null)
             {
-                defUnits = hasUnits.Units;
+                defUnits = GetUnits(hasUnits.Units);
             }
             else
             {

@@ -34,6 +34,17 @@ namespace OblaLio.Tests
             Assert.Equal(Length.ConvertTo(0.5, Units.Default), Length.ConvertTo(0.5, none));
             Assert.Equal(Area.ConvertTo(0.5, Units.Default), Area.ConvertTo(0.5, none));
             Assert.Equal(Volume.ConvertFrom(0.5, Units.Default), Volume.ConvertFrom(0.5, none));
+
+            IHasUnits withoutUnits = new OwnerWithoutUnits();
+            Assert.Equal(Length.ConvertTo(0.5, Units.Default), Length.ConvertTo(0.5, withoutUnits));
+            Assert.Equal(Area.ConvertTo(0.5, Units.Default), Area.ConvertTo(0.5, withoutUnits));
+            Assert.Equal(Volume.ConvertTo(0.5, Units.Default), Volume.ConvertTo(0.5, withoutUnits));
+        }
+
+        class OwnerWithoutUnits : IHasUnits
+        {
+            public IUnits Units => null;
+            public IUnits UnitsSecondary => null;
         }
 
         [Fact]

@@ -43,6 +43,7 @@ namespace OblaLio.Tests
             Assert.Equal(2e6, Density.Parse("2", mm).Value, 3);
             Assert.Equal(2e6, Density.Parse("2 foo/bar^3", mm).Value, 3);
             Assert.Null(Density.Parse("g/cm^3", mm));
+            Assert.Equal(2000, Density.Parse("2 g/cm^3", null).Value, 9);
         }
 
         [Fact]

@@ -30,12 +30,15 @@ namespace OblaLio.Tests
 
             Assert.Null(MathHelper.QuadraticEquationRoots(1, 0, 1, out roots));
             Assert.Equal(0, roots);
+            Assert.Equal(new[] { -2.0, 2.0 }, MathHelper.Eigenvalues(2, new double[,] { { 0, 2 }, { 2, 0 } }).OrderBy(x => x));
+            Assert.Equal(new[] { 0.0, 0.0 }, MathHelper.QuadraticEquationRoots(1, 0, 0, out roots));
             Assert.Equal(new[] { -2.0 }, MathHelper.QuadraticEquationRoots(0, 1, 2, out roots));
             Assert.Null(MathHelper.QuadraticEquationRoots(0, 0, 2, out roots));
             Assert.Single(MathHelper.CubicalEquationRoots(1, 0, 0, -8, out roots));
             Assert.Equal(2, MathHelper.CubicalEquationRoots(1, 0, 0, -8, out roots)[0], 12);
             Assert.Equal(new[] { 1.0, 2.0 }, MathHelper.CubicalEquationRoots(0, 1, -3, 2, out roots).OrderBy(x => x));
             Assert.Equal(new[] { 1.0, 2.0, 3.0 }, MathHelper.Eigenvalues(3, new double[,] { { 1, 0, 0 }, { 0, 2, 0 }, { 0, 0, 3 } }).OrderBy(x => x).Select(x => Math.Round(x, 9)));
+            Assert.Equal(new[] { 2.0, 2.0, 2.0 }, MathHelper.Eigenvalues(3, new double[,] { { 2, 0, 0 }, { 0, 2, 0 }, { 0, 0, 2 } }));
             Assert.Equal(7.3, MathHelper.RoundToInterval(7.3, 0));
             Assert.Throws<NotImplementedException>(() => MathHelper.Eigenvalues(4, new double[4, 4]));
             Assert.Throws<NotImplementedException>(() => MathHelper.Determinant(4, new double[4, 4]));
