@@ -81,6 +81,15 @@ namespace OblaLio.Tests
             box.DownButton();
             box.DownButton();
             Assert.Equal(-0.2, box.Value);
+
+            box = new TormetoNumericUpDown { SpinAutoAcceleration = true, DecimalPlaces = 8, Increment = 1e-7 };
+            box.UpButton();
+            box.UpButton();
+            Assert.Equal(2e-7, box.Value);
+
+            box.Increment = 1.0 / 7000;
+            box.UpButton();
+            Assert.Equal(2e-7 + 1.0 / 7000, box.Value, 14);
         }
 
         [Fact]
@@ -111,6 +120,7 @@ namespace OblaLio.Tests
             box.LimitCheckingEnabled = false;
             box.Value = 11;
             Assert.Equal(11, box.Value);
+            Assert.True(TypeDescriptor.GetProperties(box)["LimitCheckingEnabled"].ShouldSerializeValue(box));
 
             box.LimitCheckingEnabled = true;
             Assert.Equal(10, box.Value);
@@ -241,6 +251,11 @@ namespace OblaLio.Tests
             edit.FullScale = -4;
             Assert.Equal(4, edit.FullScale);
             Assert.Equal(-4, box.Minimum);
+
+            edit = new FullScaleNumericEdit { FullScale = 10, Value = 0.5 };
+            edit.FullScale = 2;
+            Assert.Equal(0.5, edit.Value, 12);
+            Assert.Equal(1, Box(edit).Value, 12);
         }
     }
 }

@@ -35,6 +35,9 @@ namespace Tormeto.Presentation
                     value = 1;
 
                 m_FullScale     = value;
+                // Clamping an old out-of-range value below changes the fractional value, so it is
+                // kept aside first.
+                double fractionalValue = m_FractionalValue;
                 // Limits become plus and minus full scale, so the scaled value stays within one
                 // full scale either side of zero.
                 Maximum = value;
@@ -42,7 +45,7 @@ namespace Tormeto.Presentation
 
                 // Limits are set before the value so an old out-of-range value is clamped first;
                 // the new scaled value is then checked against them.
-                base.Value          = (m_FractionalValue + m_Offset) * m_FullScale;
+                base.Value          = (fractionalValue + m_Offset) * m_FullScale;
             }
         }
 

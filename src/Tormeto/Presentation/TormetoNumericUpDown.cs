@@ -209,7 +209,7 @@ namespace Tormeto.Presentation
 		/// </summary>
 		[Category("Data")]
 		[Description("Get\\set the limit checking flag")]
-        [DefaultValue(false)]
+        [DefaultValue(true)]
         public bool LimitCheckingEnabled
 		{
 			get
@@ -255,9 +255,7 @@ namespace Tormeto.Presentation
 			set
 			{
 				m_Increment = value;
-				// Keeps the spin rounding in step with the new increment; an increment shown in
-				// exponent form, such as 1E-07, yields a count taken from the text after the
-				// separator, not the true number of places.
+				// Keeps the spin rounding in step with the new increment.
 				m_DecimalPlacesToRoundTo = GetDecimalPlacesFromNumber(m_Increment);
 			}
         }
@@ -355,8 +353,8 @@ namespace Tormeto.Presentation
 			string numericString;
 
 			// The length after the separator gives the places: "0.25" has separator at index 1,
-			// length 4, so 4 - 1 - 1 = 2.
-			numericString = value.ToString(CultureInfo.CurrentCulture.NumberFormat);
+			// length 4, so 4 - 1 - 1 = 2. The fixed-point format writes 1E-07 as "0.0000001".
+			numericString = value.ToString("0.##############################", CultureInfo.CurrentCulture.NumberFormat);
 
 			int numberOfDecimalPlaces = numericString.Length;
 
@@ -878,11 +876,11 @@ namespace Tormeto.Presentation
 		{
 			double roundedValue;
 
-			// A negative count is passed through because Math.Round throws
-			// ArgumentOutOfRangeException for negative digits.
+			// A negative count is passed through, and a count above 15 is taken as 15, because
+			// Math.Round throws ArgumentOutOfRangeException for digits outside 0 to 15.
 			if (decimalPlacesToRoundTo >= 0)
 			{
-				roundedValue = Math.Round(value, decimalPlacesToRoundTo, MidpointRounding.AwayFromZero);
+				roundedValue = Math.Round(value, Math.Min(decimalPlacesToRoundTo, 15), MidpointRounding.AwayFromZero);
 			}
 			else
 			{
