@@ -161,7 +161,7 @@ namespace OblaLio.Numeric
             // This constructor always marks the bundle as a curve in space 1, regardless of the
             // equation count.
             this.Space = 1; //CURVE
-            _scale = 1f;
+            _scale = 1.0;
 
             unitScaleConversion = unitConversion;
 
@@ -184,7 +184,7 @@ namespace OblaLio.Numeric
             this.Name = name;
             this.Type = type;
             this.Space = space;
-            _scale = 1f;
+            _scale = 1.0;
 
             unitScaleConversion = unitConversion;
 
@@ -249,7 +249,7 @@ namespace OblaLio.Numeric
 
             for (var i = 0; i < _funcs?.Length; i++)
             {
-                _funcs[i]?.SetParam(param, (double)value);
+                _funcs[i]?.SetParam(param, value);
             }
         }
 
@@ -268,7 +268,7 @@ namespace OblaLio.Numeric
             // calls see the same t. A type that compiles no functions leaves _funcs null.
             for (var i = 0; i < _funcs?.Length; i++)
             {
-                _funcs[i]?.SetParam("t", (double)t);
+                _funcs[i]?.SetParam("t", t);
             }
 
             if (this.Type == EquationType.ParametricCurve && this.Space == 1)
@@ -320,7 +320,7 @@ namespace OblaLio.Numeric
 
             for (var i = 0; i < _funcs.Length; i++)
             {
-                _funcs[i]?.SetParam("t", (double)t);
+                _funcs[i]?.SetParam("t", t);
             }
 
             object functionResult = null;
@@ -349,7 +349,7 @@ namespace OblaLio.Numeric
 
             for (var i = 0; i < _funcs.Length; i++)
             {
-                _funcs[i]?.SetParam("t", (double)t);
+                _funcs[i]?.SetParam("t", t);
             }
 
             object functionResult = null;
@@ -377,7 +377,7 @@ namespace OblaLio.Numeric
 
             for (var i = 0; i < _funcs.Length; i++)
             {
-                _funcs[i]?.SetParam("t", (double)t);
+                _funcs[i]?.SetParam("t", t);
             }
 
             // Curves with only x and y equations report z as 0 instead of indexing past the array.
@@ -417,8 +417,8 @@ namespace OblaLio.Numeric
 
             for (var i = 0; i < _funcs?.Length; i++)
             {
-                _funcs[i]?.SetParam("u", (double)u);
-                _funcs[i]?.SetParam("v", (double)v);
+                _funcs[i]?.SetParam("u", u);
+                _funcs[i]?.SetParam("v", v);
 
             }
 
@@ -456,12 +456,12 @@ namespace OblaLio.Numeric
 
             // Only the x function receives u and v here, so the other coordinates keep their
             // previous values.
-            _funcs[0].SetParam("u", (double)u);
-            _funcs[0].SetParam("v", (double)v);
+            _funcs[0].SetParam("u", u);
+            _funcs[0].SetParam("v", v);
 
             if (this.Type == EquationType.ParametricCurve && this.Space == 2)
             {
-                return (double)(Convert.ToDouble(_funcs[0].Evaluate()) * UnitScale);
+                return Convert.ToDouble(_funcs[0].Evaluate()) * UnitScale;
 
             }
             return 0.0;
@@ -475,12 +475,12 @@ namespace OblaLio.Numeric
                 BuildFunctions();
             }
 
-            _funcs[1].SetParam("u", (double)u);
-            _funcs[1].SetParam("v", (double)v);
+            _funcs[1].SetParam("u", u);
+            _funcs[1].SetParam("v", v);
 
             if (this.Type == EquationType.ParametricCurve && this.Space == 2)
             {
-                return (double)(Convert.ToDouble(_funcs[1].Evaluate()) * UnitScale);
+                return Convert.ToDouble(_funcs[1].Evaluate()) * UnitScale;
 
             }
             return 0.0;
@@ -493,12 +493,12 @@ namespace OblaLio.Numeric
                 BuildFunctions();
             }
 
-            _funcs[2].SetParam("u", (double)u);
-            _funcs[2].SetParam("v", (double)v);
+            _funcs[2].SetParam("u", u);
+            _funcs[2].SetParam("v", v);
 
             if (this.Type == EquationType.ParametricCurve && this.Space == 2)
             {
-                return (double)(Convert.ToDouble(_funcs[2].Evaluate()) * UnitScale);
+                return Convert.ToDouble(_funcs[2].Evaluate()) * UnitScale;
 
             }
             return 0.0;

@@ -725,7 +725,7 @@ namespace OblaLio.Numeric
 
       if(copyUnknownData)
       {
-        XmlUnknownData = ((IHasXmlUnknownData)other).XmlUnknownData;
+        XmlUnknownData = other.XmlUnknownData;
       }
     }
 
@@ -771,7 +771,7 @@ namespace OblaLio.Numeric
 
     /// <summary>
     /// Doubles are compared through Units.EqualDoubles rather than ==, and symbols are compared by
-    /// value. Unknown XML data is compared as well, so other must implement IHasXmlUnknownData.
+    /// value. Unknown XML data is compared as well.
     /// </summary>
     public bool Equals(ILengthProperties other)
     {
@@ -826,7 +826,7 @@ namespace OblaLio.Numeric
       if(trailingZeros != other.TrailingZeros)
         return false;
 
-      if(!SameXmlUnknownData((IHasXmlUnknownData)other))
+      if(!SameXmlUnknownData(other))
         return false;
 
       return true;

@@ -445,9 +445,8 @@ namespace OblaLio.Numeric
       if (null == mainUnits)
       {
         // With no existing mainUnits, a fresh copy is made, and its unknown XML data is cleared
-        // when copyUnknownData is false. The cast requires newMainUnitsValues.CreateLocalCopy to
-        // return a Units.
-        mainUnits = (Units)newMainUnitsValues.CreateLocalCopy();
+        // when copyUnknownData is false.
+        mainUnits = newMainUnitsValues.CreateLocalCopy();
         if (!copyUnknownData)
           mainUnits.XmlUnknownData = null;
       }
@@ -862,7 +861,7 @@ namespace OblaLio.Numeric
     public Units RaiseToPower(int exponent)
     {
       return new Units(
-        MathHelper.Pow(MassFactor, exponent), MathHelper.Pow(timeFactor, exponent), (LengthProperties)LengthProperties.RaiseToPower(exponent),
+        MathHelper.Pow(MassFactor, exponent), MathHelper.Pow(timeFactor, exponent), LengthProperties.RaiseToPower(exponent),
         angleFactor, textHeightUnits, (ExtendedDimensionDisplay)extendedInformationDisplay, useTightTolerance, angularUnits,nearestFractionLargestDenominator, showNearestFromBothSides, useWorkbenchProjectUnit);
     }
 
@@ -903,7 +902,7 @@ namespace OblaLio.Numeric
       this.angleFactor = other.AngleFactor;
       // Unknown XML data is shared by reference, not deep-copied.
       if (copyUnknownData)
-        XmlUnknownData = (XmlUnknownData)other.XmlUnknownData;
+        XmlUnknownData = other.XmlUnknownData;
       this.textHeightUnits = other.ExtensibleTextHeightUnits;
       this.angularUnits = other.AngularUnits;
       this.useWorkbenchProjectUnit = other.UseWorkbenchProjectUnit;
