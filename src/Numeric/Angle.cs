@@ -238,8 +238,7 @@ namespace OblaLio.Numeric
         /// <returns>If the value is formatted with a unit then it returns that angle.  If not, the default unit is used.</returns>
         public static bool Parse(string str, out double angle, bool toRadians)
         {
-            IUnits units = Numeric.Units.Default;
-            return Parse(str, units, out angle, toRadians);
+            return Parse(str, Numeric.Units.Default, out angle, toRadians);
         }
 
         /// <summary>

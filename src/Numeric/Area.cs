@@ -101,32 +101,15 @@ namespace OblaLio.Numeric
             return value;
         }
 
-        /// <summary>
-        /// This overload is not called by the code here.
-        /// </summary>
         private static IUnits GetUnits(IUnits units)
         {
-            IUnits defUnits = units;
-            if (defUnits == null)
-                defUnits = Numeric.Units.Default;
-
-            return defUnits;
+            return units ?? Numeric.Units.Default;
         }
 
         private static IUnits GetUnits(IHasUnits hasUnits)
         {
-            IUnits defUnits;
             // A null owner, or one whose Units is null, falls back to the default units.
-            if (hasUnits != null)
-            {
-                defUnits = GetUnits(hasUnits.Units);
-            }
-            else
-            {
-                defUnits = Numeric.Units.Default;
-            }
-
-            return defUnits;
+            return hasUnits == null ? Numeric.Units.Default : GetUnits(hasUnits.Units);
         }
     }
 }

@@ -651,10 +651,8 @@ namespace OblaLio.Numeric
         {
             a = Math.Abs(a);
             b = Math.Abs(b);
-            long gcd = GetGcd(Math.Abs(a), Math.Abs(b));
-            var z1 = (long)a;
-            var z2 = (long)b;
-            return (int)(z1 * z2 / gcd);
+            long gcd = GetGcd(a, b);
+            return (int)((long)a * b / gcd);
         }
 
         /// <summary>

@@ -13,7 +13,7 @@ namespace OblaLio.Numeric
             if (interval == 0)
                 return value;
 
-            return Math.Round(value / (interval)) * interval;
+            return Math.Round(value / interval) * interval;
         }
 
         /// <summary>
@@ -27,8 +27,7 @@ namespace OblaLio.Numeric
                 double coef0 = 1, coef1 = -matrix[0, 0] - matrix[1, 1];
                 double coef2 = matrix[0, 0] * matrix[1, 1] - matrix[0, 1] * matrix[1, 0];
                 int quantOfRoots;
-                double[] ev = QuadraticEquationRoots(coef0, coef1, coef2, out quantOfRoots);
-                return ev;
+                return QuadraticEquationRoots(coef0, coef1, coef2, out quantOfRoots);
             }
  
             if (matrixRank == 3)
@@ -40,8 +39,7 @@ namespace OblaLio.Numeric
                     coef2 = matrix[0, 0] * matrix[1, 1] + matrix[0, 0] * matrix[2, 2] + matrix[1, 1] * matrix[2, 2] - matrix[0, 1] * matrix[1, 0] - matrix[0, 2] * matrix[2, 0] - matrix[1, 2] * matrix[2, 1],
                     coef3 = -Determinant(matrixRank, matrix);
                 int quantOfRoots;
-                double[] ev = CubicalEquationRoots(coef0, coef1, coef2, coef3, out quantOfRoots);
-                return ev;
+                return CubicalEquationRoots(coef0, coef1, coef2, coef3, out quantOfRoots);
             }
 
             throw new NotImplementedException("Matrix must be of rank 2 or 3");

@@ -101,27 +101,13 @@ namespace OblaLio.Numeric
 
         private static IUnits GetUnits(IUnits units)
         {
-            IUnits defUnits = units;
-            if (defUnits == null)
-                defUnits = Numeric.Units.Default;
-
-            return defUnits;
+            return units ?? Numeric.Units.Default;
         }
 
         private static IUnits GetUnits(IHasUnits hasUnits)
         {
-            IUnits defUnits;
             // A null owner, or one whose Units is null, falls back to the default units.
-            if (hasUnits != null)
-            {
-                defUnits = GetUnits(hasUnits.Units);
-            }
-            else
-            {
-                defUnits = Numeric.Units.Default;
-            }
-
-            return defUnits;
+            return hasUnits == null ? Numeric.Units.Default : GetUnits(hasUnits.Units);
         }
     }
 }
