@@ -133,11 +133,11 @@ namespace OblaLio.Numeric
                     {
                         bool isNegative = angleDegrees < 0;
 
-                        // Despite the name, this counts whole minutes. Example: 10.26 degrees
-                        // gives 615.6, which rounds to 616, shown as 10°16'.
-                        double totalSeconds = Math.Round(Math.Abs(angleDegrees) * 60, MidpointRounding.AwayFromZero);
-                        double deg = Math.Floor(totalSeconds / 60.0);
-                        double remain = totalSeconds - (deg * 60);
+                        // Counts whole minutes. Example: 10.26 degrees gives 615.6, which rounds to
+                        // 616, shown as 10°16'.
+                        double totalMinutes = Math.Round(Math.Abs(angleDegrees) * 60, MidpointRounding.AwayFromZero);
+                        double deg = Math.Floor(totalMinutes / 60.0);
+                        double remain = totalMinutes - (deg * 60);
 
                         if (remain > 0)
                         {

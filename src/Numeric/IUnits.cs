@@ -41,7 +41,7 @@ namespace OblaLio.Numeric
         /// Factor from the given source length type to modeller units, which LengthFactor uses as
         /// its primary source.
         /// </summary>
-        double LengthConversionFactorToModeler(LengthType sorceLengthType);
+        double LengthConversionFactorToModeler(LengthType sourceLengthType);
 
         ILengthProperties LengthProperties { get; }
 

@@ -16,21 +16,21 @@ namespace OblaLio.Numeric
         /// Converts value: y = x
         /// </summary>
         /// <param name="systemLength">Input value</param>
-        /// <returns>system units</returns>
+        /// <returns>user units</returns>
         public static double ConvertTo(double systemLength, IUnits units) => systemLength*units.LengthFactor;
 
         /// <summary>
         /// Converts value: y = x
         /// </summary>
         /// <param name="systemLength">Input value</param>
-        /// <returns>system units</returns>
+        /// <returns>user units</returns>
         public static double ConvertTo(double systemLength, IHasUnits hasUnits) => ConvertTo(systemLength, GetUnits(hasUnits));
 
         /// <summary>
         /// Converts value: y = x
         /// </summary>
         /// <param name="systemLength">Input value</param>
-        /// <returns>system units</returns>
+        /// <returns>user units</returns>
         public static double ConvertTo(double systemLength, LengthType lengthType)
                                                                                                 /* note that by default we are using the normal length scale. */
             => systemLength*UnitsHelper.GetModelerLengthFactor(lengthType, LengthScale.Normal);
@@ -39,14 +39,14 @@ namespace OblaLio.Numeric
         /// Converts value: y = x
         /// </summary>
         /// <param name="unitsLength">Input value</param>
-        /// <returns>user units</returns>
+        /// <returns>system units</returns>
         public static double ConvertFrom(double unitsLength, IHasUnits hasUnits) => ConvertFrom(unitsLength, GetUnits(hasUnits));
 
         /// <summary>
         /// Converts value: y = x
         /// </summary>
         /// <param name="unitsLength">Input value</param>
-        /// <returns>user units</returns>
+        /// <returns>system units</returns>
         public static double ConvertFrom(double unitsLength, IUnits units)
         {
             // Results whose magnitude is below double.Epsilon come back as exactly 0.0, so a tiny
@@ -58,7 +58,7 @@ namespace OblaLio.Numeric
         /// Converts value: y = x
         /// </summary>
         /// <param name="unitsLength">Input value</param>
-        /// <returns>user units</returns>
+        /// <returns>system units</returns>
         public static double ConvertFrom(double unitsLength, LengthType lengthType)
                                     /*note that by default we are using the normal length scale.*/
         {

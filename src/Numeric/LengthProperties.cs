@@ -384,22 +384,22 @@ namespace OblaLio.Numeric
       {
         throw Error.NotImplementedException(unitString);
       }
-      string[] passible = new string[] { };
+      string[] possibleSuffixes = new string[] { };
       switch(exponent)
       {
         case 2:
-          passible = new[] { Resources.SuperscriptTwo, "^2" };
+          possibleSuffixes = new[] { Resources.SuperscriptTwo, "^2" };
           break;
         case 3:
-          passible = new[] { Resources.SuperscriptThree, "^3" };
+          possibleSuffixes = new[] { Resources.SuperscriptThree, "^3" };
           break;
       }
       if(exponent > 3)
       {
-        passible = new[] { "^" + exponent };
+        possibleSuffixes = new[] { "^" + exponent };
       }
       int length = unitString.Length;
-      foreach(string text in passible)
+      foreach(string text in possibleSuffixes)
       {
         int i = text.Length;
         if(length > i && unitString.Substring(length - i, i) == text)

@@ -3,8 +3,8 @@ using System;
 namespace OblaLio.Numeric
 {
     /// <summary>
-    /// Mass conversions between system and user units. The directions are the opposite of what the
-    /// comments say: ConvertFrom divides by MassFactor, and ConvertTo multiplies.
+    /// Mass conversions between system and user units: ConvertTo multiplies by MassFactor, and
+    /// ConvertFrom divides.
     /// </summary>
     public static class Mass
     {
@@ -13,15 +13,15 @@ namespace OblaLio.Numeric
         /// <summary>
         /// Converts value: y = x
         /// </summary>
-        /// <param name="systemMass">Input value</param>
-        /// <returns>user units</returns>
-        public static double ConvertFrom(double systemMass, IUnits units) => systemMass/units.MassFactor;
+        /// <param name="unitsMass">Input value</param>
+        /// <returns>system units</returns>
+        public static double ConvertFrom(double unitsMass, IUnits units) => unitsMass/units.MassFactor;
 
         /// <summary>
         /// Converts value: y = x
         /// </summary>
         /// <param name="systemMass">Input value</param>
-        /// <returns>system units</returns>
+        /// <returns>user units</returns>
         public static double ConvertTo(double systemMass, IUnits units) => systemMass * units.MassFactor;
 
         #endregion

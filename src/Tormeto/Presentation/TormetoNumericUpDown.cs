@@ -498,15 +498,15 @@ namespace Tormeto.Presentation
                     //Now we need to round the number to the number of decimal places of the current increment
                     newValue = RoundNumber(newValue, m_DecimalPlacesToRoundTo);
 
-                    bool bExpFormat1 = UseExponentFormat(newValue, m_DecimalPlaces);
-                    bool bExpFormat2 = UseExponentFormat(m_Value, m_DecimalPlaces);
+                    bool bNewExpFormat = UseExponentFormat(newValue, m_DecimalPlaces);
+                    bool bOldExpFormat = UseExponentFormat(m_Value, m_DecimalPlaces);
 
                     // True when the step moves the value into or out of exponent display.
-                    bool bIncFormat = (bExpFormat1 != bExpFormat2);
+                    bool bFormatChanges = (bNewExpFormat != bOldExpFormat);
 
                     // A value already in exponent display can only be stepped if the step takes it
                     // out of exponent display; otherwise the control beeps and keeps the value.
-                    if (!bExpFormat2 || bIncFormat)
+                    if (!bOldExpFormat || bFormatChanges)
                     {
                         ChangeValue(newValue);
                     }
