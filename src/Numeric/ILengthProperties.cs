@@ -31,10 +31,9 @@ namespace OblaLio.Numeric
         bool IsAlternateSymbol { get; }
 
         /// <summary>
-        /// Hides a base-interface member of the same name and returns the concrete LengthProperties
-        /// type.
+        /// Returns the copy as the concrete LengthProperties type.
         /// </summary>
-        new LengthProperties CreateLocalCopy();
+        LengthProperties CreateLocalCopy();
         void CopyFrom(ILengthProperties other);
 
         /// <summary>

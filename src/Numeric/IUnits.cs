@@ -53,9 +53,9 @@ namespace OblaLio.Numeric
         double AngleFactor { get; set; }
 
         /// <summary>
-        /// Hides a base-interface member of the same name and returns the concrete Units type.
+        /// Returns the copy as the concrete Units type.
         /// </summary>
-        new Units CreateLocalCopy();
+        Units CreateLocalCopy();
         void CopyFrom(IUnits other);
 
         bool SameUnitSystemAs(IUnits other);

@@ -959,7 +959,7 @@ namespace Tormeto.Presentation
         /// <summary>
         /// Event notification that validation of the value has occurred
         /// </summary>
-        public event EventHandler<CancelEventArgs> Validating
+        public new event EventHandler<CancelEventArgs> Validating
         {
             add
             {
