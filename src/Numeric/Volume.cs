@@ -1,5 +1,4 @@
 using System;
-using OblaLio.Numeric;
 
 namespace OblaLio.Numeric
 {

@@ -1,5 +1,4 @@
 using System;
-using Tormeto.Presentation;
 using System.ComponentModel;
 using System.Windows.Forms;
 

@@ -278,7 +278,7 @@ namespace Tormeto.Presentation
             {
                 this.unitsLabel.Text = value;
                 // The spacer gap appears only when there is a unit to separate from the number.
-                this.spacer.Visible = string.IsNullOrEmpty(value)?false:true;
+                this.spacer.Visible = !string.IsNullOrEmpty(value);
             }
         }
         #endregion Public Properties

@@ -667,7 +667,7 @@ namespace Tormeto.Presentation
 
 			// Enter is swallowed here so it does not reach the text box; the key-down handler has
 			// already committed the text.
-			if (e.KeyChar == (char)13)
+			if (e.KeyChar == (char)Keys.Return)
 			    e.Handled = true;
             else        
 			    base.OnTextBoxKeyPress (source, e);
